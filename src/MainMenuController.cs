@@ -253,7 +253,7 @@ public class MainMenuController : MonoBehaviour {
     }
 
     public void OnMoreGameClick() {
-
+        GooglePlayGames();
     }
 
     public void OnRateUsButtonClick() {
@@ -289,7 +289,8 @@ public class MainMenuController : MonoBehaviour {
     }
 
     public void OnShareButtonClick() {
-
+        // Hands the app's store page to the device as the body of a new mail.
+        Application.OpenURL("mailto:?body="+System.Uri.EscapeDataString("https://play.google.com/store/apps/details?id="+Application.identifier));
     }
 
     public void OnWatchVideoClick() {

@@ -112,10 +112,13 @@ public class MenuTests : SceneTest
         menu.GooglePlayGames();
         menu.HelpCenter();
         menu.NewsAndUpdates();
+        menu.OnMoreGameClick();
+        menu.OnShareButtonClick();
         string developer = "https://play.google.com/store/apps/developer?id=Sample%20Developer&hl=en";
         Assert.Equal(new[] {
             "https://play.google.com/store/apps/details?id=com.example.mainmenu", developer,
-            "http://www.studio.example/", "http://www.studio.example/",
+            "http://www.studio.example/", "http://www.studio.example/", developer,
+            "mailto:?body=https%3A%2F%2Fplay.google.com%2Fstore%2Fapps%2Fdetails%3Fid%3Dcom.example.mainmenu",
         }, Application.openedUrls);
         Assert.Equal(clicks + 1, Clicks());
     }

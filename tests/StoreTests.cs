@@ -62,6 +62,23 @@ public class StoreTests : SceneTest
     }
 
     [Fact]
+    public void NextThenPrevSlideTheShownWeaponToMainPos()
+    {
+        OpenStore();
+        Engine.Run(1.1f);
+        store.OnNextButtonClick();
+        Engine.Run(1.1f);
+        Assert.False(store.isNextLerp);
+        Assert.Equal(store.mainPos.localPosition, store.weapons[3].transform.localPosition);
+        store.OnPrevButtonClick();
+        Engine.Run(1.1f);
+        Assert.False(store.isNextLerp || store.isPrevLerp);
+        Assert.Equal(store.mainPos.localPosition, store.weapons[2].transform.localPosition);
+        Assert.False(store.weapons[3].gameObject.activeSelf);
+        Assert.Single(store.weapons, w => w.gameObject.activeSelf);
+    }
+
+    [Fact]
     public void BuyPaysCashBeforeGoldElseShowsNotEnough()
     {
         OpenStore();

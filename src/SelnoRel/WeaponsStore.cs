@@ -67,7 +67,8 @@ namespace SelnoRel {
 
         private void Update()
         {
-                        
+            if (isNextLerp) NextPlayAnimation();
+            if (isPrevLerp) PrevPlayAnimation();
         }
 
         /// <summary>
