@@ -150,7 +150,7 @@ public class MainMenuController : MonoBehaviour {
         }
         SoundController.Instance.PlaySound(SoundController.SoundType.Click);
         StopCoroutine("ScreenChange");
-        StartCoroutine(ScreenChange(index));
+        StartCoroutine("ScreenChange", index);
     }
 
     IEnumerator ScreenChange(int index)

@@ -21,6 +21,7 @@ public class MenuPlayer : MonoBehaviour
     [Range(0, 5)]
     [SerializeField]
     private float equipTime = 1f;
+    private Coroutine activeGunRoutine;
 
     void OnEnable()
     {
@@ -37,8 +38,11 @@ public class MenuPlayer : MonoBehaviour
     public void ActiveGun(FPSWeapons.InventoryType type)
     {
         currentWeapon = type;
-        StopCoroutine(ActiveGun());
-        StartCoroutine(ActiveGun());
+        if (activeGunRoutine != null)
+        {
+            StopCoroutine(activeGunRoutine);
+        }
+        activeGunRoutine = StartCoroutine(ActiveGun());
     }
 
     /// <summary>

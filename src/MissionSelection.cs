@@ -133,15 +133,15 @@ public class MissionSelection : MonoBehaviour
 
     void PlayPopUpAnimation()
     {
-        StopCoroutine(_PlayPopUpAnimation());
-        StartCoroutine(_PlayPopUpAnimation());
+        StopCoroutine("_PlayPopUpAnimation");
+        StartCoroutine("_PlayPopUpAnimation");
 
     }
 
     /// <summary>
     /// Moves one frame each time. lerpTime grows by deltaTime × speed, so speed 1 takes about 1 s
-    /// and speed 10 about 0.1 s. Lerp clamps at 1, so the position reaches endPosition exactly and
-    /// ends the chain.
+    /// and speed 10 about 0.1 s. Lerp clamps at 1, so the position reaches endPosition, within
+    /// Vector3's approximate equality, and ends the chain.
     /// </summary>
     IEnumerator _PlayPopUpAnimation()
     {
@@ -149,10 +149,10 @@ public class MissionSelection : MonoBehaviour
         missionPopUp.PopUp.transform.position = Vector3.Lerp(missionPopUp.startPosition, missionPopUp.endPosition, lerpTime);
         missionPopUp.PopUp.transform.localScale = Vector3.Lerp(missionPopUp.startScale, Vector3.one, lerpTime);
         yield return null;
-        if (!missionPopUp.PopUp.transform.position.Equals(missionPopUp.endPosition))
+        if (missionPopUp.PopUp.transform.position != missionPopUp.endPosition)
         {
             StopCoroutine("_PlayPopUpAnimation");
-            StartCoroutine(_PlayPopUpAnimation());
+            StartCoroutine("_PlayPopUpAnimation");
         }
         else
         {

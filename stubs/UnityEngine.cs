@@ -106,9 +106,19 @@ namespace UnityEngine
         }
 
         /// <summary>Runs the routine at once up to its first yield.</summary>
-        public Coroutine StartCoroutine(IEnumerator routine)
+        public Coroutine StartCoroutine(IEnumerator routine) { return Begin(new Coroutine(routine)); }
+
+        /// <summary>Starts the named method, private ones too, with value as its argument, so that
+        /// StopCoroutine(string) can stop it.</summary>
+        public Coroutine StartCoroutine(string methodName, object value = null)
         {
-            Coroutine coroutine = new Coroutine(routine);
+            MethodInfo method = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            IEnumerator routine = (IEnumerator)method.Invoke(this, BindingFlags.DoNotWrapExceptions, null, value == null ? null : new[] { value }, null);
+            return Begin(new Coroutine(routine) { methodName = methodName });
+        }
+
+        Coroutine Begin(Coroutine coroutine)
+        {
             coroutines.Add(coroutine);
             if (!coroutine.Step()) coroutines.Remove(coroutine);
             return coroutine;
@@ -118,8 +128,8 @@ namespace UnityEngine
 
         public void StopCoroutine(Coroutine routine) { coroutines.Remove(routine); }
 
-        /// <summary>Stops coroutines started by name; none are, so there is nothing to stop.</summary>
-        public void StopCoroutine(string methodName) { }
+        /// <summary>Stops only the coroutines started by that name.</summary>
+        public void StopCoroutine(string methodName) { coroutines.RemoveAll(c => c.methodName == methodName); }
 
         public static void print(object message) { Console.WriteLine(message); }
 
@@ -135,6 +145,7 @@ namespace UnityEngine
     public sealed class Coroutine
     {
         internal readonly IEnumerator routine;
+        internal string methodName;
         float resumeAt;
         int steppedFrame;
 

@@ -73,6 +73,16 @@ public class MenuTests : SceneTest
         menu.OnBackButtonClick();
         Engine.Run(1.1f);
         Assert.Equal(1, Shown());
+
+        // A second tap within the second replaces the first switch, so back still leads to 1.
+        menu.OnStoreButtonClick();
+        Engine.Run(0.5f);
+        menu.OnMissionButtonClick();
+        Engine.Run(1.1f);
+        Assert.Equal(2, Shown());
+        menu.OnBackButtonClick();
+        Engine.Run(1.1f);
+        Assert.Equal(1, Shown());
     }
 
     [Fact]

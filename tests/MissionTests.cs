@@ -31,6 +31,11 @@ public class MissionTests : SceneTest
         Find<MissionDetail>("Mission8").OpenMission();
         Assert.Equal("LOCKED", popup.titleText.text);
         Assert.False(popup.playButton.activeSelf);
+        // A tap while the popup still grows restarts its growth at the normal speed.
+        Engine.Run(0.3f);
+        Find<MissionDetail>("Mission2").OpenMission();
+        Engine.Run(0.5f);
+        Assert.InRange(popup.PopUp.transform.localScale.x, 0.4f, 0.6f);
 
         Named("MissionSelection").SetActive(false);
         Named("MissionSelection").SetActive(true);

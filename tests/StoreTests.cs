@@ -29,7 +29,7 @@ public class StoreTests : SceneTest
         Assert.Equal("500 $   |   20Gold", Find<Text>("RiflePrice").text);
         Assert.Equal(0.6f, Find<Image>("Rifle_accuracyFill").fillAmount);
         Assert.True(store.buyButton.activeSelf && Named("InAppButton").activeSelf);
-        Assert.Equal("BUY :2 $", Find<Text>("InAppPrice").text);
+        Assert.Equal("BUY :0.99 $", Find<Text>("InAppPrice").text);
         Engine.Run(1.1f);
 
         store.OnNextButtonClick();

@@ -151,8 +151,8 @@ namespace SelnoRel {
             // eases toward startPos faster than linearly.
             weapons[previousIndex].transform.localPosition = Vector3.Lerp(weapons[previousIndex].transform.localPosition, startPos.localPosition, tempSpeed);
 
-            if (weapons[currentIndex].transform.localPosition.Equals(mainPos.localPosition)) {
-                if (weapons[previousIndex].transform.localPosition.Equals(startPos.localPosition)) {
+            if (weapons[currentIndex].transform.localPosition == mainPos.localPosition) {
+                if (weapons[previousIndex].transform.localPosition == startPos.localPosition) {
                     weapons[previousIndex].gameObject.SetActive(false);
                     isPrevLerp = false;
                     tempSpeed = 0;
@@ -229,13 +229,12 @@ namespace SelnoRel {
             } else {
                 buyButton.SetActive(true);
                 inAppButton.SetActive(true);
-                // When the reported price equals "0.99", the label shows the weapon index followed
-                // by " $" rather than the price.
+                // The placeholder price "0.99" comes without a currency, so " $" is added to it.
                 if (weapons[currentIndex].GetInappPrice() != "0.99") {
                     inAppPriceText.text = "BUY :" + weapons[currentIndex].GetInappPrice();
                 }
                 else {
-                    inAppPriceText.text = "BUY :" + currentIndex + " $";
+                    inAppPriceText.text = "BUY :" + weapons[currentIndex].GetInappPrice() + " $";
                 }
             }
         }
