@@ -82,11 +82,11 @@ namespace UnityEngine
         internal bool awoken, live, started;
         readonly List<Coroutine> coroutines = new List<Coroutine>();
 
-        /// <summary>Calls a lifecycle method by name, private ones too, as Unity does.</summary>
-        internal void Call(string method)
+        /// <summary>Calls a lifecycle or coroutine method by name, private ones too, as Unity does.</summary>
+        internal object Call(string method, params object[] args)
         {
-            GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                ?.Invoke(this, BindingFlags.DoNotWrapExceptions, null, null, null);
+            return GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                ?.Invoke(this, BindingFlags.DoNotWrapExceptions, null, args, null);
         }
 
         internal void Enable()
@@ -112,8 +112,7 @@ namespace UnityEngine
         /// StopCoroutine(string) can stop it.</summary>
         public Coroutine StartCoroutine(string methodName, object value = null)
         {
-            MethodInfo method = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            IEnumerator routine = (IEnumerator)method.Invoke(this, BindingFlags.DoNotWrapExceptions, null, value == null ? null : new[] { value }, null);
+            IEnumerator routine = (IEnumerator)(value == null ? Call(methodName) : Call(methodName, value));
             return Begin(new Coroutine(routine) { methodName = methodName });
         }
 
